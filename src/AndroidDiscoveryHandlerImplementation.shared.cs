@@ -1,0 +1,65 @@
+/*
+ * Adapts the vendor SDK's discovery callbacks to the plug-in's handler: an instance is passed to
+ * an SDK discovery call, and each callback is forwarded to the Handler it holds. Found printers
+ * are first wrapped in the plug-in type that matches their SDK subtype, so callers receive
+ * IDiscoveredPrinter objects rather than SDK ones.
+ */
+using System;
+
+using LinkOS.Plugin.Abstractions;
+
+namespace LinkOS.Plugin
+{
+  using Zebra.Sdk.Printer.Discovery;
+  /// <summary>
+  /// IDiscoveryHandler
+  /// </summary>
+  internal class AndroidDiscoveryHandlerImplementation : Java.Lang.Object, IDiscoveryHandler
+  {
+    /// <summary>
+    /// Plug-in handler that receives every forwarded callback; it has to be set before discovery
+    /// starts, because each method dereferences it without a check.
+    /// </summary>
+    public LinkOS.Plugin.Abstractions.IDiscoveryHandler Handler { get; set; }
+
+    public void DiscoveryError(string p0)
+    {
+      Handler.DiscoveryError(p0);
+    }
+
+    public void DiscoveryFinished()
+    {
+      Handler.DiscoveryFinished();
+    }
+
+    public void FoundPrinter(global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinter p0)
+    {
+      IDiscoveredPrinter mDiscoveredPrinter;
+      // Picks the wrapper by the SDK object's runtime type; a printer that is not USB, Bluetooth
+      // or network falls back to the base wrapper, which exposes only its address and connection.
+      if( p0 is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterUsb)
+      {
+        mDiscoveredPrinter = new DiscoveredPrinterUsbImplementation();
+        ((DiscoveredPrinterUsbImplementation)mDiscoveredPrinter).Initialize(p0);
+      }
+      else if (p0 is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterBluetooth)
+      {
+        mDiscoveredPrinter = new DiscoveredPrinterBluetoothImplementation();
+        ((DiscoveredPrinterBluetoothImplementation)mDiscoveredPrinter).Initialize(p0);
+      }
+      else if (p0 is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterNetwork)
+      {
+        mDiscoveredPrinter = new DiscoveredPrinterNetworkImplementation();
+        ((DiscoveredPrinterNetworkImplementation)mDiscoveredPrinter).Initialize(p0);
+      }
+      else
+      {
+        mDiscoveredPrinter = new DiscoveredPrinterImplementation();
+        ((DiscoveredPrinterImplementation)mDiscoveredPrinter).Initialize(p0);
+      }
+
+      Handler.FoundPrinter(mDiscoveredPrinter);
+    }
+
+  }
+}

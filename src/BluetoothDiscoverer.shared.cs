@@ -1,0 +1,48 @@
+using System;
+
+using LinkOS.Plugin.Abstractions;
+
+namespace LinkOS.Plugin
+{
+  /// <summary>
+  /// Pass-through wrapper over the platform implementation of IBluetoothDiscoverer
+  /// </summary>
+  public class BluetoothDiscoverer
+  {
+    private static Lazy<IBluetoothDiscoverer> Implementation = new Lazy<IBluetoothDiscoverer>(() => Create(), System.Threading.LazyThreadSafetyMode.PublicationOnly);
+
+    /// <summary>
+    /// Static Singleton accessor for this plug-in
+    /// </summary>
+    public static IBluetoothDiscoverer Current
+    {
+      get
+      {
+        var ret = Implementation.Value;
+        if (ret == null)
+        {
+          throw NotImplementedInReferenceAssembly();
+        }
+        return ret;
+      }
+    }
+
+    static IBluetoothDiscoverer Create()
+    {
+#if __ANDROID__
+      return new LinkOS.Plugin.BluetoothDiscovererImplementation();
+#elif __IOS__
+      return new LinkOS.Plugin.BluetoothDiscovererImplementation();
+#elif NETFX_CORE
+      return new LinkOS.Plugin.BluetoothDiscovererImplementation();
+#else
+      return null;
+#endif
+    }
+
+    internal static Exception NotImplementedInReferenceAssembly()
+    {
+      return new NotImplementedException("This functionality is not implemented in the portable version of this assembly.  You should reference the NuGet package from your main application project in order to reference the platform-specific implementation.");
+    }
+  }
+}

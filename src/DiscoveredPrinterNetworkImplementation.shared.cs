@@ -1,0 +1,12 @@
+using LinkOS.Plugin.Abstractions;
+
+namespace LinkOS.Plugin
+{
+  /// <summary>
+  /// IDiscoveredPrinterNetwork
+  /// </summary>
+  internal class DiscoveredPrinterNetworkImplementation : DiscoveredPrinterImplementation, IDiscoveredPrinterNetwork
+  {
+    
+  }
+}
