@@ -8,7 +8,6 @@
 using System;
 
 using Android.Hardware.Usb;
-using Android.Runtime;
 using LinkOS.Plugin.Abstractions;
 
 namespace LinkOS.Plugin

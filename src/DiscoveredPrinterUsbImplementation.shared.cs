@@ -5,7 +5,6 @@
 using Android.Content;
 using Android.App;
 using Android.Hardware.Usb;
-using Android.Widget;
 using LinkOS.Plugin.Abstractions;
 
 namespace LinkOS.Plugin

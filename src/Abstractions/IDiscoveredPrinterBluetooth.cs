@@ -1,0 +1,7 @@
+namespace LinkOS.Plugin.Abstractions
+{
+  public interface IDiscoveredPrinterBluetooth : IDiscoveredPrinter
+  {
+    string FriendlyName { get; }
+  }
+}

@@ -1,0 +1,7 @@
+namespace LinkOS.Plugin.Abstractions
+{
+  public interface IDiscoveryHandlerFactory
+  {
+    IDiscoveryEventHandler GetInstance();
+  }
+}

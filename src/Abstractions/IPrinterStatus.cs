@@ -1,0 +1,6 @@
+namespace LinkOS.Plugin.Abstractions
+{
+  public interface IPrinterStatus
+  {
+  }
+}
