@@ -163,6 +163,7 @@ namespace LinkOS.Plugin.Tests
     {
       Assert.NotNull(Discover(h => BluetoothDiscoverer.Current.FindPrinters(null, h)).Error);
       Assert.NotNull(Discover(h => UsbDiscoverer.Current.FindPrinters(null, h)).Error);
+      // A name too long to be a host name is refused before any DNS query leaves the machine.
       Assert.NotNull(Discover(h => NetworkDiscoverer.Current.FindPrinters(h, new[] { new string('x', 300) }, 300)).Error);
       Assert.NotNull(Discover(h => NetworkDiscoverer.Current.SubnetSearch(h, "127.0.0", 300)).Error);
     }
