@@ -1,9 +1,9 @@
 /*
  * Wraps a vendor SDK connection behind IConnection and forwards open, close, read, write and the
  * read timeouts to it. It is set up either from a connection string or from an existing SDK
- * connection object, and either path subscribes to UsbReciever.OnUsbDetached, so a USB connection
- * closes itself when its device is removed. Close absorbs USB-related SDK errors by disposing the
- * device entry instead of rethrowing.
+ * connection object, and either path, and Open, subscribes to UsbReciever.OnUsbDetached until
+ * Close, so a USB connection closes itself when its device is removed. Close absorbs USB-related SDK errors by disposing the
+ * device entry, if it is still listed, instead of rethrowing.
  */
 using System;
 
@@ -41,6 +41,7 @@ namespace LinkOS.Plugin
 
     public void Close()
     {
+      UsbReciever.OnUsbDetached -= UsbReciever_OnUsbDetached;
       try
       {
         internalConnection.Close();
@@ -48,8 +49,9 @@ namespace LinkOS.Plugin
       catch (Zebra.Sdk.Comm.ConnectionException ex)
       {
         // Only a ConnectionException whose message mentions USB is absorbed. For a USB connection,
-        // the device is looked up by name in the manager's device list and disposed; a USB-message
-        // error on a non-USB connection is swallowed. Any other ConnectionException is rethrown.
+        // the device is looked up by name in the manager's device list and disposed if it is still
+        // listed, which it is not once unplugged; a USB-message error on a non-USB connection is
+        // swallowed. Any other ConnectionException is rethrown.
         if (ex.Message.Contains("USB"))
         {
           if (internalConnection is Zebra.Sdk.Comm.UsbConnection)
@@ -57,7 +59,9 @@ namespace LinkOS.Plugin
             var conn = (Zebra.Sdk.Comm.UsbConnection)internalConnection;
             UsbManager manager = conn.Manager;
             string deviceName = conn.DeviceName;
-            manager.DeviceList[deviceName].Dispose();
+            UsbDevice device;
+            if (manager.DeviceList.TryGetValue(deviceName, out device))
+              device.Dispose();
           }
         }
         else
@@ -70,8 +74,9 @@ namespace LinkOS.Plugin
     public void Initialize(string connectionString)
     {
       internalConnection = global::Zebra.Sdk.Comm.ConnectionBuilder.Build(connectionString);
-      // Each call adds another subscription to a static event, and that subscription holds a
-      // reference to this instance.
+      // The subscription to the static event holds a reference to this instance until Close removes
+      // it; a repeated call or Open replaces it instead of adding another.
+      UsbReciever.OnUsbDetached -= UsbReciever_OnUsbDetached;
       UsbReciever.OnUsbDetached += UsbReciever_OnUsbDetached;
     }
 
@@ -99,6 +104,7 @@ namespace LinkOS.Plugin
     internal void Initialize(object OS_Connection)
     {
       internalConnection = (global::Zebra.Sdk.Comm.IConnection)OS_Connection;
+      UsbReciever.OnUsbDetached -= UsbReciever_OnUsbDetached;
       UsbReciever.OnUsbDetached += UsbReciever_OnUsbDetached;
     }
 
@@ -167,6 +173,8 @@ namespace LinkOS.Plugin
 
     public void Open()
     {
+      UsbReciever.OnUsbDetached -= UsbReciever_OnUsbDetached;
+      UsbReciever.OnUsbDetached += UsbReciever_OnUsbDetached;
       internalConnection.Open();
     }
 

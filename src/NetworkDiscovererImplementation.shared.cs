@@ -68,10 +68,16 @@ namespace LinkOS.Plugin
       // With reference counting, each Acquire needs its own matching Release.
       multicastLock.SetReferenceCounted(true);
       multicastLock.Acquire();
-      // Release follows this call directly, so the lock is held for as long as this call takes to
-      // return.
-      Zebra.Sdk.Printer.Discovery.NetworkDiscoverer.Multicast(GetAndroidHandler(discoveryHandler), hops, waitForResponsesTimeout);
-      multicastLock.Release();
+      // Release follows this call in a finally, so the lock is held for as long as this call takes
+      // to return or throw.
+      try
+      {
+        Zebra.Sdk.Printer.Discovery.NetworkDiscoverer.Multicast(GetAndroidHandler(discoveryHandler), hops, waitForResponsesTimeout);
+      }
+      finally
+      {
+        multicastLock.Release();
+      }
     }
 
     public void SubnetSearch(Abstractions.IDiscoveryHandler discoveryHandler, string subnetRange, int waitForResponsesTimeout = 3000)

@@ -74,7 +74,7 @@ namespace Zebra.Sdk.Comm
       socket = opened;
     }
 
-    public void Close()
+    public virtual void Close()
     {
       try
       {
@@ -214,6 +214,15 @@ namespace Zebra.Sdk.Comm
       if (!Manager.HasPermission(device))
         throw Failure("could not be opened: no permission to communicate with the device");
       return device.EndPoint;
+    }
+
+    /// <summary>An open connection to a device that has been unplugged closes, but reports that it failed.</summary>
+    public override void Close()
+    {
+      bool wasOpen = IsConnected;
+      base.Close();
+      if (wasOpen && !Manager.DeviceList.ContainsKey(DeviceName))
+        throw Failure("could not be closed: the device is not attached");
     }
   }
 
