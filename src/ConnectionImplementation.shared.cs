@@ -2,8 +2,8 @@
  * Wraps a vendor SDK connection behind IConnection and forwards open, close, read, write and the
  * read timeouts to it. It is set up either from a connection string or from an existing SDK
  * connection object, and either path, and Open, subscribes to UsbReciever.OnUsbDetached until
- * Close, so a USB connection closes itself when its device is removed. Close absorbs USB-related SDK errors by disposing the
- * device entry, if it is still listed, instead of rethrowing.
+ * Close, so a USB connection closes itself when its device is removed. Close absorbs USB-related
+ * SDK errors by disposing the device entry, if it is still listed, instead of rethrowing.
  */
 using System;
 

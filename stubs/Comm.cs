@@ -207,9 +207,11 @@ namespace Zebra.Sdk.Comm
 
     protected override string Description => "USB connection to " + DeviceName;
 
+    bool Attached => Manager.DeviceList.ContainsKey(DeviceName);
+
     protected override EndPoint Target()
     {
-      if (!Manager.DeviceList.ContainsKey(DeviceName))
+      if (!Attached)
         throw Failure("could not be opened: the device is not attached");
       if (!Manager.HasPermission(device))
         throw Failure("could not be opened: no permission to communicate with the device");
@@ -221,7 +223,7 @@ namespace Zebra.Sdk.Comm
     {
       bool wasOpen = IsConnected;
       base.Close();
-      if (wasOpen && !Manager.DeviceList.ContainsKey(DeviceName))
+      if (wasOpen && !Attached)
         throw Failure("could not be closed: the device is not attached");
     }
   }
