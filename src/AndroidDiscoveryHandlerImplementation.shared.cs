@@ -22,9 +22,9 @@ namespace LinkOS.Plugin
     /// </summary>
     public LinkOS.Plugin.Abstractions.IDiscoveryHandler Handler { get; set; }
 
-    public void DiscoveryError(string p0)
+    public void DiscoveryError(string message)
     {
-      Handler.DiscoveryError(p0);
+      Handler.DiscoveryError(message);
     }
 
     public void DiscoveryFinished()
@@ -32,30 +32,30 @@ namespace LinkOS.Plugin
       Handler.DiscoveryFinished();
     }
 
-    public void FoundPrinter(global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinter p0)
+    public void FoundPrinter(global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinter printer)
     {
       IDiscoveredPrinter mDiscoveredPrinter;
       // Picks the wrapper by the SDK object's runtime type; a printer that is not USB, Bluetooth
       // or network falls back to the base wrapper, which exposes only its address and connection.
-      if( p0 is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterUsb)
+      if( printer is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterUsb)
       {
         mDiscoveredPrinter = new DiscoveredPrinterUsbImplementation();
-        ((DiscoveredPrinterUsbImplementation)mDiscoveredPrinter).Initialize(p0);
+        ((DiscoveredPrinterUsbImplementation)mDiscoveredPrinter).Initialize(printer);
       }
-      else if (p0 is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterBluetooth)
+      else if (printer is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterBluetooth)
       {
         mDiscoveredPrinter = new DiscoveredPrinterBluetoothImplementation();
-        ((DiscoveredPrinterBluetoothImplementation)mDiscoveredPrinter).Initialize(p0);
+        ((DiscoveredPrinterBluetoothImplementation)mDiscoveredPrinter).Initialize(printer);
       }
-      else if (p0 is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterNetwork)
+      else if (printer is global::Zebra.Sdk.Printer.Discovery.DiscoveredPrinterNetwork)
       {
         mDiscoveredPrinter = new DiscoveredPrinterNetworkImplementation();
-        ((DiscoveredPrinterNetworkImplementation)mDiscoveredPrinter).Initialize(p0);
+        ((DiscoveredPrinterNetworkImplementation)mDiscoveredPrinter).Initialize(printer);
       }
       else
       {
         mDiscoveredPrinter = new DiscoveredPrinterImplementation();
-        ((DiscoveredPrinterImplementation)mDiscoveredPrinter).Initialize(p0);
+        ((DiscoveredPrinterImplementation)mDiscoveredPrinter).Initialize(printer);
       }
 
       Handler.FoundPrinter(mDiscoveredPrinter);

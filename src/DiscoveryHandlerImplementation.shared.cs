@@ -14,9 +14,9 @@ namespace LinkOS.Plugin
 
     public event FoundPrinterHandler OnFoundPrinter;
 
-    public void DiscoveryError(string p0)
+    public void DiscoveryError(string message)
     {
-      CallDiscoveryError(this, p0);
+      CallDiscoveryError(this, message);
     }
 
     public void DiscoveryFinished()
@@ -33,11 +33,11 @@ namespace LinkOS.Plugin
     /// Raising is skipped when nothing is subscribed, so a callback with no listeners is dropped
     /// instead of throwing.
     /// </summary>
-    internal void CallDiscoveryError(IDiscoveryHandler sender, string p0)
+    internal void CallDiscoveryError(IDiscoveryHandler sender, string message)
     {
       if (OnDiscoveryError != null)
       {
-        OnDiscoveryError(sender, p0);
+        OnDiscoveryError(sender, message);
       }
     }
 

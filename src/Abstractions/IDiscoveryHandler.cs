@@ -2,7 +2,7 @@ namespace LinkOS.Plugin.Abstractions
 {
   public interface IDiscoveryHandler
   {
-    void DiscoveryError(string p0);
+    void DiscoveryError(string message);
     void DiscoveryFinished();
     void FoundPrinter(IDiscoveredPrinter discoveredPrinter);
   }
